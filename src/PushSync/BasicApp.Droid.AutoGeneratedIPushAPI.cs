@@ -23,8 +23,7 @@ namespace BasicApp.PushSync
             // Builds one request function per interface method. The string keys looked up below
             // must match these method names.
             methodImpls =
-                requestBuilder
-                .InterfaceHttpMethods
+                new[] { "Register", "NotifyRecieved" }
                 .ToDictionary(k => k, v => requestBuilder.BuildRestResultFuncForMethod(v));
 
             Client = client;

@@ -18,7 +18,7 @@ namespace BasicApp.Voucher.Services
         {
             // One request function is built per interface method at construction and looked up by
             // method name.
-            methodImpls = requestBuilder.InterfaceHttpMethods.ToDictionary(
+            methodImpls = new[] { "Redeem" }.ToDictionary(
                 k => k,
                 v => requestBuilder.BuildRestResultFuncForMethod(v));
             Client = client;
