@@ -11,11 +11,13 @@ namespace BasicApp.Policies
 
     /// <summary>
     /// Retries a failed HTTP request, a lost connection (NoInternetException) included, three times
-    /// with short waits; other errors are not retried.
+    /// with short waits; other errors are not retried. Refit hands on a failed request inside its
+    /// own exception, hence OrInner.
     /// </summary>
     public class PolicyWrapper<T> : IPolicyWrapper<T>
     {
         public IAsyncPolicy<T> GetPolicies() =>
-            Policy<T>.Handle<HttpRequestException>().WaitAndRetryAsync(3, attempt => TimeSpan.FromMilliseconds(200 * attempt));
+            Policy<T>.Handle<HttpRequestException>().OrInner<HttpRequestException>()
+                .WaitAndRetryAsync(3, attempt => TimeSpan.FromMilliseconds(200 * attempt));
     }
 }

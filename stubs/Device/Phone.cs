@@ -120,7 +120,7 @@ namespace HeadlessDevice
             return string.Join(Environment.NewLine, lines);
         });
 
-        static T InvokeFunc<T>(Func<T> func)
+        public static T InvokeFunc<T>(Func<T> func)
         {
             var result = default(T);
             Invoke(() => result = func());
