@@ -24,8 +24,7 @@ namespace BasicApp.Database
 
         public BaseRepository()
         {
-            var folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            Directory.CreateDirectory(folder);
+            var folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
             _connection = new SQLiteAsyncConnection(Path.Combine(folder, "BasicApp.db3"));
         }
 

@@ -23,7 +23,7 @@ namespace HeadlessDevice
         static readonly HttpClient Http = new HttpClient();
         static readonly double[] NamedSizes = { 14, 10, 12, 17, 22, 14, 28, 24, 16, 12 };
 
-        static string DataFolder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "BasicApp.Device");
+        static string DataFolder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "BasicApp.Device");
 
         static string PropertiesFile => Path.Combine(DataFolder, "properties.json");
 

@@ -19,11 +19,17 @@ new Thread(() =>
 string line;
 while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
 {
-    if (line.Trim() == "") continue;
-    if (!Phone.Run(line))
+    try
     {
-        Console.WriteLine("the app closed");
-        break;
+        if (line.Trim() != "" && !Phone.Run(line))
+        {
+            Console.WriteLine("the app closed");
+            break;
+        }
+    }
+    catch (Exception e)
+    {
+        Console.WriteLine($"{line}: {e.Message}");
     }
     shown = null;
 }

@@ -39,6 +39,7 @@ namespace BasicApp.Tests
             await Shows(screen => !screen.Contains("Maria Silva"), "no user");
             Phone.Run("tap EVENTOS");
             Assert.EndsWith("user: unknown", await Printed("GET /api/events?userToken=" + Guid.Empty));
+            await Shows(screen => screen.Contains("Nenhum evento disponível") && !screen.Contains("Carregando"), "no events");
         }
 
         [Fact]
