@@ -24,7 +24,7 @@ namespace HeadlessDevice
         internal static Thread MainThread;
 
         // The alerts shown since the last command.
-        public static readonly List<string> Alerts = new List<string>();
+        static readonly List<string> Alerts = new List<string>();
 
         // Starts the main thread and the platform once, then a new App, which gets a push token.
         public static void Start()

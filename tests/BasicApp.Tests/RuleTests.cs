@@ -18,6 +18,8 @@ namespace BasicApp.Tests
 {
     public class RuleTests
     {
+        public RuleTests() => Environment.SetEnvironmentVariable("XDG_DATA_HOME", System.IO.Directory.CreateTempSubdirectory().FullName);
+
         [Fact]
         public void EachStatusShowsOnlyItsPanelWithItsDate()
         {
@@ -65,7 +67,6 @@ namespace BasicApp.Tests
         [Fact]
         public async Task ResponseDateHeaderStoresTheServerClockOffset()
         {
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", System.IO.Directory.CreateTempSubdirectory().FullName);
             var repository = new BaseRepository<TokenOffset>();
             var client = new HttpClient(new TokenOffsetHandler(repository) { InnerHandler = new ServerAnHourAhead() });
             await client.GetAsync("http://server/");
@@ -73,9 +74,9 @@ namespace BasicApp.Tests
         }
 
         [Fact]
-        public void IndicatorShowsTheSelectedImageAtThePosition()
+        public async Task IndicatorShowsTheSelectedImageAtThePosition()
         {
-            Phone.Start();
+            await using var backend = await TestPhone.Start();
             Phone.Invoke(() =>
             {
                 var indicator = new CarouselViewIndicator { SelectedIndicator = "on.png", UnselectedIndicator = "off.png", ItemsSource = new[] { 1, 2, 3 } };
