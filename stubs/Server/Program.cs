@@ -1,5 +1,6 @@
 // Stand-in for the app's backend: users by token, their events' vouchers, coupons and push registrations, kept in memory from data.json.
 using System.Security.Cryptography;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 
 public static class Program
@@ -12,7 +13,7 @@ public static class Program
         builder.Logging.ClearProviders();
         if (builder.Configuration["urls"] == null) builder.WebHost.UseUrls("http://localhost:5080");
         var app = builder.Build();
-        var data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")))!;
+        var data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json")), documentOptions: new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip })!;
         var gate = new SemaphoreSlim(1);
 
         JsonNode? User(HttpRequest request) =>
