@@ -17,6 +17,7 @@ namespace BasicApp.UI.Services
     public class UIServices : IUIServices
     {
         private readonly IPageDialogService _pageDialogService;
+        private BaseViewModel _loadingViewModel;
 
         public UIServices(IPageDialogService pageDialogService) => _pageDialogService = pageDialogService;
 
@@ -31,12 +32,13 @@ namespace BasicApp.UI.Services
 
         public void ShowLoading(string message)
         {
-            var viewModel = GetCurrentViewModel();
-            viewModel.LoadingMessage = message;
-            viewModel.IsLoading = true;
+            _loadingViewModel = GetCurrentViewModel();
+            _loadingViewModel.LoadingMessage = message;
+            _loadingViewModel.IsLoading = true;
         }
 
-        public void HideLoading() => GetCurrentViewModel().IsLoading = false;
+        // The screen that showed the message, which may no longer be the current one.
+        public void HideLoading() => _loadingViewModel.IsLoading = false;
 
         public IPageDialogService GetPageDialogService() => _pageDialogService;
     }
