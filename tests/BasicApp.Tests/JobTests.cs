@@ -67,9 +67,8 @@ namespace BasicApp.Tests
                     await backend.StopAsync();
                 Phone.Run("type " + code);
                 Phone.Run("tap Resgatar Cupom");
-                var screen = await WaitFor("(Resgatar Cupom)");
+                var screen = await Shows(s => s.Contains("alert: Atenção! | Ocorreu um erro") && s.Contains("(Resgatar Cupom)"), "the error");
                 Assert.StartsWith("Resgate de Cupom", screen);
-                Assert.DoesNotContain("alert:", screen);
             }
         }
 

@@ -49,6 +49,7 @@ namespace BasicApp.UI.Controls
 
         private void BeginAnimation()
         {
+            canvasView.PaintSurface -= OnCanvasViewPaintSurface;
             canvasView.PaintSurface += OnCanvasViewPaintSurface;
             
             _circleProgress = new Animation(d =>
@@ -66,10 +67,10 @@ namespace BasicApp.UI.Controls
 
         void OnCanvasViewPaintSurface(object sender, SKPaintSurfaceEventArgs args)
         {
-            var fillPaint = new SKPaint { Style = SKPaintStyle.Stroke, StrokeWidth = CANVAS_SIZE, Color = SKColors.Black };
-            var progressGreen = new SKPaint { Style = SKPaintStyle.Stroke, StrokeWidth = STROKE_WIDTH, Color = new SKColor(148, 220, 77) };
-            var progressYellow = new SKPaint { Style = SKPaintStyle.Stroke, StrokeWidth = STROKE_WIDTH, Color = new SKColor(255, 241, 91) };
-            var progressRed = new SKPaint { Style = SKPaintStyle.Stroke, StrokeWidth = STROKE_WIDTH, Color = new SKColor(255, 91, 91) };
+            using var fillPaint = new SKPaint { Style = SKPaintStyle.Stroke, StrokeWidth = CANVAS_SIZE, Color = SKColors.Black };
+            using var progressGreen = new SKPaint { Style = SKPaintStyle.Stroke, StrokeWidth = STROKE_WIDTH, Color = new SKColor(148, 220, 77) };
+            using var progressYellow = new SKPaint { Style = SKPaintStyle.Stroke, StrokeWidth = STROKE_WIDTH, Color = new SKColor(255, 241, 91) };
+            using var progressRed = new SKPaint { Style = SKPaintStyle.Stroke, StrokeWidth = STROKE_WIDTH, Color = new SKColor(255, 91, 91) };
 
             SKImageInfo info = args.Info;
             SKSurface surface = args.Surface;

@@ -12,8 +12,7 @@ using Refit;
 namespace BasicApp.Voucher.Services
 {
     /// <summary>
-    /// Redeem returns null on any failure, including no connection, so callers must treat null as
-    /// "not redeemed".
+    /// Redeem hands every failure, including no connection, on to its caller, which tells the user.
     /// </summary>
     public class CouponService : ICouponService
     {
@@ -62,7 +61,7 @@ namespace BasicApp.Voucher.Services
             }
             catch (Exception)
             {
-                return null;
+                throw;
             }
             finally
             {
