@@ -57,7 +57,7 @@ namespace BasicApp.PushSync
             {
                 // When offline, the call is skipped and nothing is sent. Null is returned only
                 // because the policy is typed to object.
-                if (!_connectivityService.IsConnected()) { return null; };
+                if (!_connectivityService.IsConnected()) { return null; }
 
                 await PushAPI.Register(_sessionManager.GetUserToken(), Helper.AppVersion, _sessionManager.GetDeviceToken(), _sessionManager.FirebaseToken);
 
@@ -77,7 +77,7 @@ namespace BasicApp.PushSync
                     // the action handling later fails.
                     await _policyWrapper.GetPolicies().ExecuteAsync(async () =>
                     {
-                        if (!_connectivityService.IsConnected()) { return null; };
+                        if (!_connectivityService.IsConnected()) { return null; }
 
                         await PushAPI.NotifyRecieved(_sessionManager.GetUserToken(), Helper.AppVersion, _sessionManager.GetDeviceToken(), identifier);
 

@@ -61,7 +61,6 @@ namespace BasicApp.UI.Controls
             _circleProgress.Commit(this, "cicleProgress", 8, 30000, Easing.Linear, (d, b) =>
             {
                 _eventAggregator.GetEvent<QrCodeRefreshEvent>().Publish(new VoucherEventArgs(_voucher));
-                return;
             }, () => { return _repeatAnimation; });
         }
 

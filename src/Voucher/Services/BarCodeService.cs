@@ -29,7 +29,7 @@ namespace BasicApp.Voucher.Services
                     var ms = new MemoryStream();
                     barcode.Compress(Bitmap.CompressFormat.Jpeg, 100, ms);
                     // Rewinds to the start so the reader gets the JPEG from its first byte.
-                    ms.Seek(0, 0);
+                    ms.Seek(0, SeekOrigin.Begin);
                     return ms;
                 });
             }
